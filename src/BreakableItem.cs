@@ -22,6 +22,7 @@ public class BreakableItem : MonoBehaviour
 
     List<Rigidbody2D> ChildRBodies = new List<Rigidbody2D>();
     Character LastTouchingCharacter = null;
+    bool IsBroken = false;
 
     void Start()
     {
@@ -35,6 +36,11 @@ public class BreakableItem : MonoBehaviour
 
     public void Kill()
     {
+        // Destroy waits for the end of the frame, so a second hit in the same physics step must not
+        // break and score the item again.
+        if (IsBroken) return;
+        IsBroken = true;
+
         Debug.Log("Kill");
         CurrentBreakingForce = 0;
         // Kill is only reached from OnCollisionEnter2D with LastTouchingCharacter set.

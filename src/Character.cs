@@ -171,6 +171,14 @@ public class Character : MonoBehaviour
         gameObject.layer = IsDown ? LayerMask.NameToLayer("Character_Held") : LayerMask.NameToLayer("Character");
     }
 
+    void OnDestroy()
+    {
+        // A character removed while held, as when the next scene loads, frees its finger or the
+        // mouse for the characters that follow.
+        if (IsDown)
+            TakenFingerIDs.Remove(FingerIndex);
+    }
+
     public void AddScore(Vector3 Position, float Score)
     {
         // Scores are floored at 1 and truncated, so 0.4 adds 1 and 39.8 adds 39.

@@ -147,6 +147,16 @@ public class JobTests
         Assert.Equal(LayerMask.NameToLayer("Character"), Red.gameObject.layer);
         Assert.Equal(1, Body.gravityScale);
         Assert.Equal(Before.x + (DragPoint().x - Released.x) * Red.ReleaseForceMultiplier, Body.velocity.x, 4);
+
+        // A character still held when the next scene loads leaves the mouse free there.
+        SceneManager.builders["GAME"] = Program.BuildGame;
+        Press(ScreenPoint(Red));
+        SceneManager.LoadScene("GAME");
+        Run(1);
+        Release();
+        Press(ScreenPoint(Program.Characters[0]));
+        Assert.Equal(LayerMask.NameToLayer("Character_Held"), Program.Characters[0].gameObject.layer);
+        Release();
     }
 
     [Fact]

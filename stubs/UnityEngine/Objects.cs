@@ -201,6 +201,8 @@ namespace UnityEngine
         static void Remove(Predicate<GameObject> match)
         {
             Objects.RemoveAll(match);
+            foreach (MonoBehaviour Behaviour in Behaviours.Where(b => b.State > 0 && !Objects.Contains(b.gameObject)).ToArray())
+                Behaviour.Call("OnDestroy");
             Behaviours.RemoveAll(b => !Objects.Contains(b.gameObject));
             Coroutines.RemoveAll(c => !Behaviours.Contains(c.Owner));
         }
