@@ -106,7 +106,7 @@ public class MasterUI : MonoBehaviour
         {
             if (IsBusy)
             {
-                GUI.color = new Color(0,0,0,1.0f);
+                GUI.color = Color.black;
                 GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), Texture2D.whiteTexture);
             }
         }
